@@ -82,6 +82,12 @@ namespace GALREVAN.Dictionary.Keywords.Business
             return await queryData.GetPagedAsync(queryModel.CurrentPage.Value, queryModel.PageSize.Value, sortData);
         }
 
+        public Task<KeywordEntity> FindAsync(string keywordCode)
+        {
+            return _cacheService.GetOrSetAsync(CachePrefix + keywordCode,
+                () => _dataContext.KeywordEntities.FirstOrDefaultAsync(x => x.Code == keywordCode));
+        }
+
         public async Task<KeywordEntity> SaveAsync(KeywordEntity keyword)
         {
             return (await SaveAsync(new[] { keyword })).FirstOrDefault();
