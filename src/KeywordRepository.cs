@@ -57,14 +57,17 @@ namespace GALREVAN.Dictionary.Keywords.Business
 
             if (queryModel.Code != null && !string.IsNullOrEmpty(queryModel.Code))
             {
-                // Only the filter text is lowered, so this matches case-insensitively only where
-                // stored codes are lower case.
-                queryData = queryData.Where(x => x.Code.Contains(queryModel.Code.ToLower()));
+                queryData = queryData.Where(x => x.Code.ToLower().Contains(queryModel.Code.ToLower()));
             }
 
             if (queryModel.LanguageCode != null && !string.IsNullOrEmpty(queryModel.LanguageCode))
             {
-                queryData = queryData.Where(x => x.LanguageCode.Contains(queryModel.LanguageCode.ToLower()));
+                queryData = queryData.Where(x => x.LanguageCode.ToLower().Contains(queryModel.LanguageCode.ToLower()));
+            }
+
+            if (queryModel.IsActive.HasValue)
+            {
+                queryData = queryData.Where(x => x.IsActive == queryModel.IsActive.Value);
             }
 
             var sortData = string.Empty;
@@ -143,7 +146,10 @@ namespace GALREVAN.Dictionary.Keywords.Business
         public async Task<KeywordEntity> DeleteAsync(Guid id)
         {
             var res = await _dataContext.KeywordEntities.FirstOrDefaultAsync(x => x.Id == id);
-            // Remove is called on whatever the lookup returned, found or not.
+            if (res == null)
+            {
+                return null;
+            }
             _dataContext.KeywordEntities.Remove(res);
             await _dataContext.SaveChangesAsync();
             return res;
@@ -152,6 +158,10 @@ namespace GALREVAN.Dictionary.Keywords.Business
         public async Task<KeywordEntity> DeleteAsync(string languageCode, string keywordCode)
         {
             var res = await _dataContext.KeywordEntities.FirstOrDefaultAsync(x => x.LanguageCode == languageCode && x.Code == keywordCode);
+            if (res == null)
+            {
+                return null;
+            }
             _dataContext.KeywordEntities.Remove(res);
             await _dataContext.SaveChangesAsync();
             return res;
