@@ -107,10 +107,12 @@ namespace GALREVAN.Dictionary.Keywords.Business
             {
                 var entity = await _dataContext.KeywordEntities.FirstOrDefaultAsync(x => x.Id == keyword.Id);
                 // The pair lookup lets a keyword without a known id update the existing row for
-                // the same language and code.
+                // the same language and code, or an earlier entry of this batch not yet saved.
                 if (entity == null && keyword.LanguageCode != null && keyword.Code != null)
                 {
-                    entity = await _dataContext.KeywordEntities.FirstOrDefaultAsync(x =>
+                    entity = _dataContext.KeywordEntities.Local.FirstOrDefault(x =>
+                        x.LanguageCode == keyword.LanguageCode && x.Code == keyword.Code)
+                        ?? await _dataContext.KeywordEntities.FirstOrDefaultAsync(x =>
                         x.LanguageCode == keyword.LanguageCode && x.Code == keyword.Code);
                 }
 

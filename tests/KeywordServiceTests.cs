@@ -141,13 +141,14 @@ namespace GALREVAN.Dictionary.Keywords.Tests
         {
             var service = CreateService();
 
-            var first = await service.SaveAsync("vi", "Red  Shoes!, Giày Đỏ,");
+            var first = await service.SaveAsync("vi", "Red  Shoes!, Giày Đỏ, red shoes,");
             var fromArray = await service.SaveAsync("vi", new[] { " ", "Blue Hat™" });
 
             Assert.Equal("red-shoes", first.Code);
             Assert.Equal("blue-hat", Assert.Single(fromArray).Code);
             var listed = (await service.GetAllAsync(new KeywordQueryModel())).Items;
             Assert.Contains(listed, x => x.Code == "giay-do" && x.Value == "Giày Đỏ" && x.IsActive);
+            Assert.Single(listed, x => x.Code == "red-shoes");
         }
 
         [Fact]
