@@ -135,7 +135,7 @@ namespace GALREVAN.Dictionary.Keywords.Business
                     entity.Code = keyword.Code;
                     entity.Value = keyword.Value;
                     entity.IsActive = keyword.IsActive;
-                    keyword.IsDeleted = false;
+                    entity.IsDeleted = false;
                     updated.Add(entity);
                 }
             }
