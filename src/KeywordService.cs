@@ -104,9 +104,6 @@ namespace GALREVAN.Dictionary.Keywords.Business
             // replace double spaces
             while (input.Contains("  "))
                 input = input.Replace("  ", "-");
-            // collapse repeated dashes
-            while (input.Contains("--"))
-                input = input.Replace("--", "-");
 
             // replace invalid chars with dash
             int index = input.IndexOfAny(InvalidUrlCharacters);
@@ -117,6 +114,9 @@ namespace GALREVAN.Dictionary.Keywords.Business
                 input = input.Replace(input[index], '-');
                 index = input.IndexOfAny(InvalidUrlCharacters);
             }
+            // collapse repeated dashes
+            while (input.Contains("--"))
+                input = input.Replace("--", "-");
 
             // trim
             input = input.Trim('-');
