@@ -45,11 +45,11 @@ namespace GALREVAN.Dictionary.Keywords.Business
                 // Each term is OR-ed in, so a row matching any one term is kept; the whole group
                 // is AND-ed with the other filters.
                 var predicate = PredicateBuilder.New<KeywordEntity>();
-                foreach (var arr in queryModel.ListTextSearch)
+                foreach (var term in queryModel.ListTextSearch)
                 {
-                    predicate.Or(x => x.LanguageCode.ToLower().Contains(arr.ToLower())
-                                                     || x.Code.ToLower().Contains(arr.ToLower())
-                                                     || x.Value.ToLower().Contains(arr.ToLower()));
+                    predicate.Or(x => x.LanguageCode.ToLower().Contains(term.ToLower())
+                                                     || x.Code.ToLower().Contains(term.ToLower())
+                                                     || x.Value.ToLower().Contains(term.ToLower()));
                 }
 
                 queryData = queryData.Where(predicate);
