@@ -58,7 +58,7 @@ namespace GALREVAN.Dictionary.Keywords.Business
         /// </summary>
         public Task<IEnumerable<KeywordEntity>> SaveAsync(string languageCode, string[] keywords)
         {
-            var temp = new List<KeywordEntity>();
+            var entities = new List<KeywordEntity>();
             foreach (var item in keywords)
             {
                 var keywordValue = item.Trim();
@@ -74,10 +74,10 @@ namespace GALREVAN.Dictionary.Keywords.Business
                     Value = keywordValue,
                     IsActive = true
                 };
-                temp.Add(model);
+                entities.Add(model);
             }
 
-            return SaveAsync(temp);
+            return SaveAsync(entities);
         }
 
         public Task<IEnumerable<KeywordEntity>> SaveAsync(IEnumerable<KeywordEntity> keywords)
